@@ -62,6 +62,7 @@ public static class Constants
 	public const int CARD_SIZE_WIDTH = 150;
 	public const int CARD_SIZE_HEIGHT = 188;
 	public const int MINIMUM_CARD_GRID_CELL_WIDTH = 45;
+	public const int selectedCardPosDif = 30;
 
 	public static Vector2[] cardGridPositions = new Vector2[] {
 		new Vector2( 0f, -350f),

@@ -165,7 +165,7 @@ public class Player : MonoBehaviour
 				{
 					if (!trickManager.isQueenOfSpadeBroken)
 					{//checking if Q of spade is in the pack or not
-						Card queen_of_spade = getCard(Constants.cardNo_QueenOfSpade, cards);
+						Card queen_of_spade = getCard(Constants.QUEEN_OF_SPADE, cards);
 						if(queen_of_spade != null)
 						{
 							// Scan the queen's suit from the bottom for the lowest card still
@@ -212,9 +212,9 @@ public class Player : MonoBehaviour
 						Card trickWinnerCard = trickManager.currentTrick.trickWinner;
 						// If the ace of spades is winning, dropping the queen of spades under it
 						// hands the queen to that player.
-						if (trickWinnerCard.cardNoInDeck == Constants.cardNo_Ace_Spade && !trickManager.isQueenOfSpadeBroken)
+						if (trickWinnerCard.cardNoInDeck == Constants.ACE_OF_SPADE && !trickManager.isQueenOfSpadeBroken)
 						{
-							cardToPlay = getCard(Constants.cardNo_QueenOfSpade, cards) ;
+							cardToPlay = getCard(Constants.QUEEN_OF_SPADE, cards) ;
 						}
 						if (cardToPlay == null)
 						{
@@ -229,7 +229,7 @@ public class Player : MonoBehaviour
 								if (cardToPlay.getCardNoInSuit() > trickWinnerCard.getCardNoInSuit())
 								{
 									Card max = getBiggestCardOfSuit(trickManager.currentTrick.suit, cards);
-									if (max.cardNoInDeck == Constants.cardNo_QueenOfSpade)
+									if (max.cardNoInDeck == Constants.QUEEN_OF_SPADE)
 									{
 										foreach(Transform card in cards)
 										{
@@ -237,7 +237,7 @@ public class Player : MonoBehaviour
 											// With no break, the loop picks the last lower spade
 											// in hand order, which is the highest one below the
 											// queen.
-											if (c.suit == Constants.suit_spade && c.cardNoInDeck < max.cardNoInDeck)
+											if (c.suit == Constants.SUIT.SPADES && c.cardNoInDeck < max.cardNoInDeck)
 											{
 												cardToPlay = c;
 											}
@@ -252,12 +252,12 @@ public class Player : MonoBehaviour
 							else
 							{
 								// Chance to pass Q of spade(Greater card of spate will be played by other player(s)) to next player
-								if (cardToPlay.cardNoInDeck == Constants.cardNo_QueenOfSpade)
+								if (cardToPlay.cardNoInDeck == Constants.QUEEN_OF_SPADE)
 								{
 									foreach(Transform card in cards)
 									{
 										Card c = card.GetComponent<Card>();
-										if (c.cardNoInDeck == Constants.cardNo_Ace_Spade || c.cardNoInDeck == Constants.cardNo_King_Spade)
+										if (c.cardNoInDeck == Constants.ACE_OF_SPADE || c.cardNoInDeck == Constants.KING_OF_SPADE)
 										{
 											cardToPlay = c;
 											break;
@@ -274,7 +274,7 @@ public class Player : MonoBehaviour
 					// played there is nothing left to dump.
 					if(!trickManager.isQueenOfSpadeBroken && trickManager.currentTrick.trickNo != 0)
 					{
-						cardToPlay = getCard(Constants.cardNo_QueenOfSpade, cards);
+						cardToPlay = getCard(Constants.QUEEN_OF_SPADE, cards);
 					}
 					if (cardToPlay == null)
 					{
@@ -309,12 +309,12 @@ public class Player : MonoBehaviour
 			List<Transform> cards = cardsGrid.GetChildList ();
 			// A short spade suit (four or fewer) holding A, K or Q cannot cover those cards
 			// safely, so they are passed first.
-			if (isAceKingOrQueenOfSpadeExist (cards) && !isPlayerHasCardsMoreThenLimit (Constants.suit_spade, 4, cards))
+			if (isAceKingOrQueenOfSpadeExist (cards) && !isPlayerHasCardsMoreThenLimit (Constants.SUIT.SPADES, 4, cards))
 			{
 				foreach (Transform cardTr in cards)
 				{
 					Card card = cardTr.GetComponent<Card>();
-					if (card.suit == Constants.suit_spade && card.cardNoInDeck >= Constants.cardNo_QueenOfSpade)
+					if (card.suit == Constants.SUIT.SPADES && card.cardNoInDeck >= Constants.QUEEN_OF_SPADE)
 					{
 						listOfPassingCards.Add(card);
 					}
@@ -324,8 +324,8 @@ public class Player : MonoBehaviour
 			{//search single cards
 				// Spades are counted as 13 so they are never chosen here as a singleton or short
 				// suit; array index equals suit number.
-				int[] suitCount = {getCountOfTheCards(Constants.suit_club, cards), getCountOfTheCards(Constants.suit_diamond, cards), 
-					13, getCountOfTheCards(Constants.suit_heart, cards)};
+				int[] suitCount = {getCountOfTheCards(Constants.SUIT.CLUB, cards), getCountOfTheCards(Constants.SUIT.DIAMOND, cards), 
+					13, getCountOfTheCards(Constants.SUIT.HEART, cards)};
 				for (int i=0; i<suitCount.Length; i++)
 				{
 					if (suitCount[i] == 1 && listOfPassingCards.Count < 3)
@@ -418,7 +418,7 @@ public class Player : MonoBehaviour
 		pointsGainedSoFarInCurrentGame = 0;
 		trickManager.pointsLabels [playerNo].text = "0";
 		if (playerNo == 0)
-			cardsGrid.cellWidth = Constants.defaultCardWidth;
+			cardsGrid.cellWidth = Constants.MINIMUM_CARD_GRID_CELL_WIDTH;
 		isTouchEnabled = false;
 		lastSelectedCard = null;
 		isPassingCards = false;
@@ -481,7 +481,7 @@ public class Player : MonoBehaviour
 	
 	Card[] getSmallestCardOfAllSuits(List<Transform> cards)
 	{
-		Card[] smallCards = new Card[Constants.suitCount];
+		Card[] smallCards = new Card[Constants.TOTAL_SUITS];
 		foreach(Transform card in cards)
 		{
 			Card c = card.GetComponent<Card>();
@@ -523,13 +523,13 @@ public class Player : MonoBehaviour
 			if (c2 == null) return -1;
 			if(trickManager.currentTrick.trickNo == 0)
 			{//first round, avoid hearts and Q of spate
-				if (c1.suit == Constants.suit_heart) 
+				if (c1.suit == Constants.SUIT.HEART) 
 					return 1;
-				if (c2.suit == Constants.suit_heart) 
+				if (c2.suit == Constants.SUIT.HEART) 
 					return -1;
-				if (c1.cardNoInDeck== Constants.cardNo_QueenOfSpade) 
+				if (c1.cardNoInDeck== Constants.QUEEN_OF_SPADE) 
 					return 1;
-				if (c2.cardNoInDeck == Constants.cardNo_QueenOfSpade) 
+				if (c2.cardNoInDeck == Constants.QUEEN_OF_SPADE) 
 					return -1;
 			}
 			// A card that would surely win its suit is pushed back so it is not thrown.
@@ -539,12 +539,12 @@ public class Player : MonoBehaviour
 				return -1;
 			if (!trickManager.isQueenOfSpadeBroken && isAceKingOrQueenOfSpadeExist(cardTransforms))
 			{
-				if (!isPlayerHasCardsMoreThenLimit(Constants.suit_spade, 4, cardTransforms))
+				if (!isPlayerHasCardsMoreThenLimit(Constants.SUIT.SPADES, 4, cardTransforms))
 				{//maybe we are trying to pass 3 of 4 spade to other player
 					// Spades sort first so the high spades get discarded.
-					if (c1.suit == Constants.suit_spade) 
+					if (c1.suit == Constants.SUIT.SPADES) 
 						return -1;
-					if (c2.suit == Constants.suit_spade) 
+					if (c2.suit == Constants.SUIT.SPADES) 
 						return 1;
 				}
 			}//end if (!trickManager.isQueenOfSpadeBroken)
@@ -564,9 +564,9 @@ public class Player : MonoBehaviour
 			// Hearts cannot be led before they are broken, so they sort last.
 			if(!trickManager.isHeartBroken)
 			{
-				if (c1.suit == Constants.suit_heart) 
+				if (c1.suit == Constants.SUIT.HEART) 
 					return 1;
-				if (c2.suit == Constants.suit_heart) 
+				if (c2.suit == Constants.SUIT.HEART) 
 					return -1;
 			}
 			if (isTrumpCardForSmaller(c1))
@@ -579,20 +579,20 @@ public class Player : MonoBehaviour
 			{
 				if (isAceKingOrQueenOfSpadeExist(cardTransforms))
 				{
-					if (!isPlayerHasCardsMoreThenLimit(Constants.suit_spade, 4, cardTransforms))
+					if (!isPlayerHasCardsMoreThenLimit(Constants.SUIT.SPADES, 4, cardTransforms))
 					{//maybe we are trying to pass 3 of 4 spade to other player, so always dot play spade, 
 						//unless its the last card
-						if (c1.suit == Constants.suit_spade) 
+						if (c1.suit == Constants.SUIT.SPADES) 
 							return 1;
-						if (c2.suit == Constants.suit_spade) 
+						if (c2.suit == Constants.SUIT.SPADES) 
 							return -1;
 					}//else make spade bigger-cards easily playable
 				}
 				else
 				{//no spade card like K or A or Q, make smallest spade cards like 7,8,9 easily playable
-					if (c1.suit == Constants.suit_spade) 
+					if (c1.suit == Constants.SUIT.SPADES) 
 						return -1;
-					if (c2.suit == Constants.suit_spade) 
+					if (c2.suit == Constants.SUIT.SPADES) 
 						return 1;
 				}
 			}//end if (!trickManager.isQueenOfSpadeBroken)
@@ -782,15 +782,15 @@ public class Player : MonoBehaviour
 		int result = playerNo;
 		switch (trickManager.passCards)
 		{
-		case TrickManager.CardPassDir.toLeft:
+		case Constants.PASS_CARDS.LEFT:
 			--result;
 			if (result < 0) result = 3;
 			break;
-		case TrickManager.CardPassDir.toRight:
+		case Constants.PASS_CARDS.RIGHT:
 			++result;
 			result %= 4;
 			break;
-		case TrickManager.CardPassDir.toOpp:
+		case Constants.PASS_CARDS.ACROSS:
 			result = (result < 2) ? result + 2 : result % 2;
 			break;
 		default:
@@ -818,11 +818,11 @@ public class Player : MonoBehaviour
 				// Hearts sort to the end of the hand, so the loop walks back from the end and
 				// blocks hearts until it meets another suit. If the whole hand is hearts, nothing
 				// is blocked.
-				if(!trickManager.isHeartBroken && cards[0].GetComponent<Card>().suit != Constants.suit_heart)
+				if(!trickManager.isHeartBroken && cards[0].GetComponent<Card>().suit != Constants.SUIT.HEART)
 				{
 					for(int i=cards.Count-1; i>=0; i--){
 						Card card = cards[i].GetComponent<Card>();
-						if (card.suit != Constants.suit_heart)
+						if (card.suit != Constants.SUIT.HEART)
 							break;
 						cards[i].GetComponent<CardDragNdrop>().enabled = false;
 						card.setCardState(false);
@@ -850,7 +850,7 @@ public class Player : MonoBehaviour
 				foreach(Transform trans in cards)
 				{
 					Card card = trans.GetComponent<Card>();
-					if (card.isEqual(Constants.cardNo_QueenOfSpade) || card.suit == Constants.suit_heart)
+					if (card.isEqual(Constants.QUEEN_OF_SPADE) || card.suit == Constants.SUIT.HEART)
 					{
 						trans.GetComponent<CardDragNdrop>().enabled = false;
 						card.setCardState(false);
@@ -865,11 +865,11 @@ public class Player : MonoBehaviour
 		foreach (Transform tr in tranforms)
 		{
 			Card card = tr.GetComponent<Card>();
-			if (card.suit == Constants.suit_spade) 
+			if (card.suit == Constants.SUIT.SPADES) 
 			{
-				if(card.cardNoInDeck == Constants.cardNo_Ace_Spade ||
-				   card.cardNoInDeck == Constants.cardNo_King_Spade ||
-				   card.cardNoInDeck== Constants.cardNo_QueenOfSpade)
+				if(card.cardNoInDeck == Constants.ACE_OF_SPADE ||
+				   card.cardNoInDeck == Constants.KING_OF_SPADE ||
+				   card.cardNoInDeck== Constants.QUEEN_OF_SPADE)
 				{
 					return true;
 				}
@@ -1111,7 +1111,7 @@ public class Player : MonoBehaviour
 			// the grid before removal, 8 is added; the result is clamped between the default width
 			// and 150.
 			cardsGrid.cellWidth += 13 - cardsGrid.GetChildList().Count + 5;
-			cardsGrid.cellWidth = Mathf.Clamp(cardsGrid.cellWidth, Constants.defaultCardWidth, 150);
+			cardsGrid.cellWidth = Mathf.Clamp(cardsGrid.cellWidth, Constants.MINIMUM_CARD_GRID_CELL_WIDTH, 150);
 		}
 		cardsGrid.RemoveChild(card.transform);
 		// The grid's spring would fight the tween, so it is removed before the card leaves the
