@@ -7,7 +7,7 @@ using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
-/// <summary>Each test gets its own data folder and a fresh game from the host's scenes, with the stand-ins' lines captured.</summary>
+/// <summary>Each test gets its own data folder and a fresh start from the host's scenes, with the stand-ins' lines captured.</summary>
 public abstract class GameTest : IDisposable
 {
 	readonly TextWriter console = Console.Out;
@@ -37,6 +37,13 @@ public abstract class GameTest : IDisposable
 		Engine.Step();
 	}
 
+	/// <summary>Taps a button, then lets its dialog slide.</summary>
+	protected static void Tap(string name)
+	{
+		Do("tap " + name);
+		Run(1);
+	}
+
 	protected static string Text(string name) { return Host.Find(name).GetComponent<UILabel>().text; }
 
 	protected static bool Shown(string dialog) { return Host.Find(dialog).GetComponent<TweenPosition>().tweenFactor == 1; }
@@ -46,16 +53,22 @@ public abstract class GameTest : IDisposable
 		return player.cardsGrid.GetChildList().Select(t => t.GetComponent<Card>().cardNoInDeck).ToList();
 	}
 
-	/// <summary>From the splash to the menu, then Play, up to the user's part in the first pass.</summary>
-	protected static void StartPlaying()
+	/// <summary>From the splash to the menu, then Play: a game whose deal has not begun.</summary>
+	protected static void OpenGame()
 	{
 		Run(2);
 		Do("tap PlayButton");
+	}
+
+	/// <summary>Up to the user's part in the first pass.</summary>
+	protected static void StartPlaying()
+	{
+		OpenGame();
 		Run(5);
 	}
 
-	/// <summary>One step of the user's seat: pass its first three cards, continue past the scoreboard, or take the first card it may play.</summary>
-	protected static void PlayUserTurn()
+	/// <summary>One step of the user's seat: pass its first three cards, continue past the scoreboard, or take the first card it may play, by two taps, a tap and the table, or a drag.</summary>
+	protected static void PlayUserTurn(int way)
 	{
 		if (Host.Find("Button(Clone)") != null)
 		{
@@ -66,10 +79,39 @@ public abstract class GameTest : IDisposable
 			Do("tap ContinueButton");
 		else if (User.isTouchEnabled)
 		{
-			Transform card = User.cardsGrid.GetChildList().First(t => t.GetComponent<UIButton>().isEnabled);
-			Do("tap " + card.GetComponent<Card>().cardNoInDeck);
-			Do("tap " + card.GetComponent<Card>().cardNoInDeck);
+			int card = User.cardsGrid.GetChildList().First(t => t.GetComponent<UIButton>().isEnabled).GetComponent<Card>().cardNoInDeck;
+			if (way % 3 == 2)
+				Do("drag " + card + " InvisibleTouchToPlayCards");
+			else
+			{
+				Do("tap " + card);
+				Do(way % 3 == 0 ? "tap " + card : "tap InvisibleTouchToPlayCards");
+			}
 		}
 		Run(1);
+	}
+
+	/// <summary>Plays until it is the user's turn to play a card in a trick.</summary>
+	protected static void PlayToUsersTrickTurn()
+	{
+		for (int step = 0; step < 30 && !(User.isTouchEnabled && Host.Find("Button(Clone)") == null); step++)
+			PlayUserTurn(0);
+	}
+
+	/// <summary>Gives a seat exactly these cards, as this seat's own known cards.</summary>
+	protected static void Deal(Player player, params int[] cards)
+	{
+		foreach (Transform t in player.cardsGrid.GetChildList())
+		{
+			t.parent = null;
+			UnityEngine.Object.Destroy(t.gameObject);
+		}
+		foreach (int card in cards) player.AddCard(card);
+		player.resetAndUpdateTrumpCards();
+	}
+
+	protected static Card NewCard(int cardNo, int seat)
+	{
+		return Card.CreateCard(cardNo, seat, Vector3.zero, Manager.root);
 	}
 }
