@@ -14,7 +14,7 @@ namespace GoogleMobileAds.Api
 		public override string ToString() { return name; }
 	}
 
-	public enum AdPosition { Top, Bottom }
+	public enum AdPosition { Top }
 
 	public class AdRequest
 	{

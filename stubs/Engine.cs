@@ -261,7 +261,7 @@ namespace UnityEngine
 		}
 
 		/// <summary>Objects built by the code wake only when it is done, as serialized fields are set before Awake.</summary>
-		public static T Build<T>(Func<T> build)
+		internal static T Build<T>(Func<T> build)
 		{
 			building.Push(new List<Component>());
 			T result;

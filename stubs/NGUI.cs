@@ -53,7 +53,7 @@ public class EventDelegate
 
 public class UIButtonColor : MonoBehaviour
 {
-	public enum State { Normal, Hover, Pressed, Disabled }
+	public enum State { Normal, Disabled }
 
 	public State state;
 
@@ -108,19 +108,23 @@ public static class UICamera
 
 public abstract class UITweener : MonoBehaviour
 {
-	public enum Method { Linear, EaseIn, EaseOut, EaseInOut }
+	public enum Method { Linear, EaseInOut }
 
 	public Method method;
 	public float duration = 1f;
 	public float tweenFactor;
+	public Vector3 from, to;
 	public List<EventDelegate> onFinished = new List<EventDelegate>();
 	int direction = 1;
+
+	/// <summary>What the tween moves: a position, the Euler angles or a scale.</summary>
+	protected abstract Vector3 value { get; set; }
 
 	/// <summary>Moves the factor on game time; at either end it stops, then runs onFinished.</summary>
 	void Update()
 	{
 		tweenFactor = Mathf.Clamp(tweenFactor + direction * Time.deltaTime / duration, 0, 1);
-		Sample(tweenFactor);
+		value = Vector3.Lerp(from, to, tweenFactor);
 		if (tweenFactor == (direction > 0 ? 1 : 0))
 		{
 			enabled = false;
@@ -141,12 +145,12 @@ public abstract class UITweener : MonoBehaviour
 
 	public void SetOnFinished(EventDelegate.Callback callback) { EventDelegate.Set(onFinished, callback); }
 
-	protected abstract void Sample(float factor);
-
-	protected static T Begin<T>(GameObject go, float duration) where T : UITweener, new()
+	protected static T Begin<T>(GameObject go, float duration, Vector3 target) where T : UITweener, new()
 	{
 		T tween = go.GetComponent<T>() ?? go.AddComponent<T>();
 		tween.duration = duration;
+		tween.from = tween.value;
+		tween.to = target;
 		tween.tweenFactor = 0;
 		tween.direction = 1;
 		tween.enabled = true;
@@ -156,47 +160,23 @@ public abstract class UITweener : MonoBehaviour
 
 public class TweenPosition : UITweener
 {
-	public Vector3 from, to;
+	protected override Vector3 value { get { return transform.localPosition; } set { transform.localPosition = value; } }
 
-	protected override void Sample(float factor) { transform.localPosition = Vector3.Lerp(from, to, factor); }
-
-	public static TweenPosition Begin(GameObject go, float duration, Vector3 pos)
-	{
-		TweenPosition tween = Begin<TweenPosition>(go, duration);
-		tween.from = go.transform.localPosition;
-		tween.to = pos;
-		return tween;
-	}
+	public static TweenPosition Begin(GameObject go, float duration, Vector3 pos) { return Begin<TweenPosition>(go, duration, pos); }
 }
 
 public class TweenRotation : UITweener
 {
-	public Vector3 from, to;
+	protected override Vector3 value { get { return transform.localRotation.eulerAngles; } set { transform.localRotation = Quaternion.Euler(value); } }
 
-	protected override void Sample(float factor) { transform.localRotation = Quaternion.Euler(Vector3.Lerp(from, to, factor)); }
-
-	public static TweenRotation Begin(GameObject go, float duration, Quaternion rot)
-	{
-		TweenRotation tween = Begin<TweenRotation>(go, duration);
-		tween.from = go.transform.localRotation.eulerAngles;
-		tween.to = rot.eulerAngles;
-		return tween;
-	}
+	public static TweenRotation Begin(GameObject go, float duration, Quaternion rot) { return Begin<TweenRotation>(go, duration, rot.eulerAngles); }
 }
 
 public class TweenScale : UITweener
 {
-	public Vector3 from, to;
+	protected override Vector3 value { get { return transform.localScale; } set { transform.localScale = value; } }
 
-	protected override void Sample(float factor) { transform.localScale = Vector3.Lerp(from, to, factor); }
-
-	public static TweenScale Begin(GameObject go, float duration, Vector3 scale)
-	{
-		TweenScale tween = Begin<TweenScale>(go, duration);
-		tween.from = go.transform.localScale;
-		tween.to = scale;
-		return tween;
-	}
+	public static TweenScale Begin(GameObject go, float duration, Vector3 scale) { return Begin<TweenScale>(go, duration, scale); }
 }
 
 public class UIGrid : MonoBehaviour

@@ -94,7 +94,6 @@ namespace UnityEngine
 	{
 		public const float deltaTime = 1f / 30f;
 		internal static double now;
-		public static float time { get { return (float)now; } }
 	}
 
 	public static class Screen
@@ -162,7 +161,7 @@ namespace UnityEngine
 		}
 	}
 
-	public enum RuntimePlatform { Android, IPhonePlayer, LinuxPlayer, WindowsPlayer, OSXPlayer }
+	public enum RuntimePlatform { Android, IPhonePlayer, LinuxPlayer }
 
 	public static class Application
 	{

@@ -6,7 +6,7 @@ using UnityEngine;
 
 public class iTween : MonoBehaviour
 {
-	public enum EaseType { linear, easeOutQuart, easeInOutExpo }
+	public enum EaseType { easeOutQuart, easeInOutExpo }
 
 	Vector3 from, to;
 	float time, elapsed;

@@ -24,7 +24,11 @@ public abstract class GameTest : IDisposable
 		Console.SetOut(output);
 	}
 
-	public void Dispose() { Console.SetOut(console); }
+	public void Dispose()
+	{
+		Console.SetOut(console);
+		if (Directory.Exists(dataPath)) Directory.Delete(dataPath, true);
+	}
 
 	protected static TrickManager Manager { get { return TrickManager.SharedInstance(); } }
 	protected static Player User { get { return Manager.players[0]; } }
