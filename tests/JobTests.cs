@@ -143,6 +143,8 @@ public class JobTests : GameTest
 	{
 		StartPlaying();
 		List<int> passed = Hand(User).Take(3).ToList();
+		Do("tap " + Hand(User)[5]);
+		Do("tap " + Hand(User)[5]);
 		PlayUserTurn(0);
 		Run(0.5f);
 		Assert.Equal(13, Hand(User).Count);
