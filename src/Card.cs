@@ -110,13 +110,14 @@ public class Card : MonoBehaviour
 		bool isSmallCard = true;
 		if(playerNo == 0){
 			isSmallCard = false;
-			// Only the user's cards get a click handler.
+			// Only the user's cards get a click handler; a card passed away loses it below.
 			EventDelegate.Callback callback = new EventDelegate.Callback (TrickManager.SharedInstance ().players [Constants.USER_PLAYER_NO].onClickedCard);
 			EventDelegate.Set (button.onClick, callback);
 			GetComponent<BoxCollider>().enabled = true;
 			button.enabled = true;
 		}
 		else{
+			button.onClick.Clear ();
 			button.enabled = true;
 			GetComponent<BoxCollider>().enabled = true;
 		}

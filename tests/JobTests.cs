@@ -150,6 +150,11 @@ public class JobTests : GameTest
 		Assert.Equal(13, Hand(User).Count);
 		Assert.Empty(passed.Intersect(Hand(User)));
 		Assert.Subset(new HashSet<int>(Hand(Manager.players[3])), new HashSet<int>(passed));
+		PlayToUsersTrickTurn();
+		int passedAway = passed.Intersect(Hand(Manager.players[3])).First();
+		Do("tap " + passedAway);
+		Do("tap " + passedAway);
+		Assert.Contains(passedAway, Hand(Manager.players[3]));
 
 		for (int step = 0; step < 3000 && Text("ResultTitle") == string.Empty; step++) PlayUserTurn(step);
 		Run(3);
