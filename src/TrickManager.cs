@@ -390,6 +390,8 @@ public class TrickManager : MonoBehaviour {
 		SoundController.SharedController ().PlayButtonSound ();
 		SaveLoad.DestroySavedGame ();		
 		StatsDialogue.AbandomGame ();	
+		// Disabled now, so this game hides the banner before the new one shows it.
+		transform.parent.gameObject.SetActive (false);
 		Destroy (transform.parent.gameObject);
 		MainMenuScene.SharedInstance().OnClickPlay();
 		
@@ -409,6 +411,7 @@ public class TrickManager : MonoBehaviour {
 	}
 	
 	public void OnClickGameResultRestart(){
+		transform.parent.gameObject.SetActive (false);
 		Destroy (transform.parent.gameObject);
 		MainMenuScene.SharedInstance().OnClickPlay();
 	}

@@ -244,9 +244,11 @@ public class JobTests : GameTest
 		Do("back");
 		Tap("PlayButton");
 		Tap("OptionsButton");
+		Tap("RestartButton");
+		Tap("OptionsButton");
 		Tap("SaveAndExitButton");
 		string[] ads = output.ToString().Split('\n').Where(l => l.StartsWith("ad:")).Select(l => l.Trim()).ToArray();
-		Assert.Equal(new[] { "ad: heyzap started", "ad: banner SmartBanner loaded", "ad: banner hidden", "ad: back key offered to heyzap, no ad view open", "ad: banner shown", "ad: banner hidden" }, ads);
+		Assert.Equal(new[] { "ad: heyzap started", "ad: banner SmartBanner loaded", "ad: banner hidden", "ad: back key offered to heyzap, no ad view open", "ad: banner shown", "ad: banner hidden", "ad: banner shown", "ad: banner hidden" }, ads);
 	}
 
 	[Fact]
