@@ -110,7 +110,8 @@ public class Card : MonoBehaviour
 		bool isSmallCard = true;
 		if(playerNo == 0){
 			isSmallCard = false;
-			// Only the user's cards get a click handler; a card passed away loses it below.
+			// Only the user's cards get a click handler and can be tapped or dragged; a card passed away
+			// loses them below.
 			EventDelegate.Callback callback = new EventDelegate.Callback (TrickManager.SharedInstance ().players [Constants.USER_PLAYER_NO].onClickedCard);
 			EventDelegate.Set (button.onClick, callback);
 			GetComponent<BoxCollider>().enabled = true;
@@ -118,8 +119,8 @@ public class Card : MonoBehaviour
 		}
 		else{
 			button.onClick.Clear ();
-			button.enabled = true;
-			GetComponent<BoxCollider>().enabled = true;
+			button.enabled = false;
+			GetComponent<BoxCollider>().enabled = false;
 		}
 		setCardSize (isSmallCard);
 		// Sprite names are the card number as text, e.g. "36".
@@ -191,7 +192,7 @@ public class Card : MonoBehaviour
 			}
 		}
 		else
-			_t.position = position;
+			_t.localPosition = position;
 	}
 
 	public void moveNdestroy( Vector2 position,  float timeToMove)

@@ -17,9 +17,8 @@ public static class SaveLoad
 	public static void Save()
 	{
 		BinaryFormatter bf = new BinaryFormatter();
-		FileStream file = File.Create(Application.persistentDataPath + SAVE_FILE_NAME);
-		bf.Serialize(file, TrickManager.SharedInstance().getTrickManagerData());
-		file.Close();
+		using(FileStream file = File.Create(Application.persistentDataPath + SAVE_FILE_NAME))
+			bf.Serialize(file, TrickManager.SharedInstance().getTrickManagerData());
 
 		//store the fact that at least one game has been saved
 		PlayerPrefs.SetInt(PREFS_IS_GAME_SAVED, 1);
@@ -39,10 +38,8 @@ public static class SaveLoad
 			// The binder is set before Deserialize so every type named in the file passes
 			// IsAllowed before it is created.
 			bf.Binder = new SaveDataBinder();
-			FileStream file = File.Open(Application.persistentDataPath + SAVE_FILE_NAME, FileMode.Open);
-			
-			data = (TrickManagerData)bf.Deserialize(file);
-			file.Close();
+			using(FileStream file = File.Open(Application.persistentDataPath + SAVE_FILE_NAME, FileMode.Open))
+				data = (TrickManagerData)bf.Deserialize(file);
 		}	
 		return data;
 	}

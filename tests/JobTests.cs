@@ -155,6 +155,7 @@ public class JobTests : GameTest
 		Do("tap " + passedAway);
 		Do("tap " + passedAway);
 		Assert.Contains(passedAway, Hand(Manager.players[3]));
+		Assert.DoesNotContain(Manager.players.Skip(1).SelectMany(p => p.cardsGrid.GetChildList()), t => t.GetComponent<UIButton>().isEnabled);
 
 		for (int step = 0; step < 3000 && Text("ResultTitle") == string.Empty; step++) PlayUserTurn(step);
 		Run(3);
