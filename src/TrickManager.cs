@@ -53,13 +53,13 @@ public class TrickManager : MonoBehaviour {
 			Player p = Constants.instantiate(Player_Prefab,Constants.cardGridPositions[playerIterator],root).GetComponent<Player>();
 
 			// Only the first player is controlled by the user, the other 3 are AIs..
-			bool isPointelli = true;
+			bool isCPU = true;
 			if(playerIterator==0)
 			{
-				isPointelli=false;
+				isCPU=false;
 			}
 			
-			p.initPlayer(playerIterator,isPointelli);
+			p.initPlayer(playerIterator,isCPU);
 			players[playerIterator] = p;
 
 			if(avatars[playerIterator]!=null)
