@@ -5,7 +5,7 @@ public static class Constants
 	public struct SUIT
 	{
 		public const int NONE = -1;
-		public const int CLUB = Constants.TWO_OF_CLUB;
+		public const int CLUB = 0;
 		public const int DIAMOND = 1;
 		public const int SPADES = 2;
 		public const int HEART = 3;

@@ -706,7 +706,7 @@ public class Player : MonoBehaviour
 				++totalCards;
 			}
 		}
-		float card2Ratio = ((float) cardsRemaningInSuit)/ ((float) totalCards);
+		float card1Ratio = ((float) cardsRemaningInSuit)/ ((float) totalCards);
 		
 		start = c2.suit * 13;
 		end = start + 13;
@@ -727,12 +727,12 @@ public class Player : MonoBehaviour
 				++totalCards;
 			}
 		}
-		float c2Ratio = ((float) cardsRemaningInSuit)/ ((float) totalCards);
-		if (card2Ratio == c2Ratio)
+		float card2Ratio = ((float) cardsRemaningInSuit)/ ((float) totalCards);
+		if (card1Ratio == card2Ratio)
 		{
 			return (getCountOfTheCards(c1.suit, cardTransforms) > getCountOfTheCards(c2.suit, cardTransforms)) ? 1 : -1;
 		}
-		return (card2Ratio > c2Ratio) ? -1 : 1;
+		return (card1Ratio > card2Ratio) ? -1 : 1;
 	}
 
 	bool isSuitExist(int suit, List<Transform> cards)

@@ -484,17 +484,17 @@ public class TrickManager : MonoBehaviour {
 
 	void checkForShotTheMoon()
 	{
-		int thePlayerWhoDidntTakeAnyPoint = 0;
+		int playersWhoTookPoints = 0;
 		
 		foreach (Player p in players) {
 			if(p.pointsGainedSoFarInCurrentGame>0){
-				thePlayerWhoDidntTakeAnyPoint++;
+				playersWhoTookPoints++;
 				
 			}
 		}
 		
 		// Once two or more players have taken points, no one can take all of them this round.
-		if(thePlayerWhoDidntTakeAnyPoint>1)
+		if(playersWhoTookPoints>1)
 			canAnybodyShotTheMoon=false;
 		
 	}
