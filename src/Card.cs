@@ -28,7 +28,7 @@ public class Card : MonoBehaviour
 	public int cardNoInDeck = -1;
 	public int suit {
 		get {
-			return cardNoInDeck / 13;
+			return cardNoInDeck / Constants.TOTAL_CARDS_IN_A_SUIT;
 		}
 	}
 	public int playerNo {
@@ -108,7 +108,7 @@ public class Card : MonoBehaviour
 
 	public void setupCardUI() {
 		bool isSmallCard = true;
-		if(playerNo == 0){
+		if(playerNo == Constants.USER_PLAYER_NO){
 			isSmallCard = false;
 			// Only the user's cards get a click handler and can be tapped or dragged; a card passed away
 			// loses them below.

@@ -81,9 +81,9 @@ public static class Constants
 	public static string getNameOfSuit( int suit)
 	{
 		switch (suit) {
-		case 0: return "Club";
-		case 1: return "Diamond";
-		case 2: return "Spades";
+		case SUIT.CLUB: return "Club";
+		case SUIT.DIAMOND: return "Diamond";
+		case SUIT.SPADES: return "Spades";
 		// Every value outside 0 to 2, NONE included, returns "Heart".
 		default: return "Heart";
 		}

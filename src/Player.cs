@@ -41,7 +41,7 @@ public class Player : MonoBehaviour
 		playerNo = -1;
 		pointsGainedSoFarInCurrentGame = 0;
 		pointsGainedSoFarInWholeGame = 0;
-		trumpCardsRecordKeeper = new bool[52];
+		trumpCardsRecordKeeper = new bool[Constants.TOTAL_CARDS];
 	}
 
 	void OnEnable(){
@@ -87,7 +87,7 @@ public class Player : MonoBehaviour
 			return (c1.cardNoInDeck.CompareTo(c2.cardNoInDeck));
 		};
 		
-		if (playerNo == 0)
+		if (playerNo == Constants.USER_PLAYER_NO)
 		{
 			//adding touch listener to invisible area, so we can play last selected card.
 			UIButton invisibleBtn = trickManager.transform.parent.FindChild("InvisibleTouchToPlayCards").GetComponent<UIButton>();
@@ -137,7 +137,7 @@ public class Player : MonoBehaviour
 		}
 		cardsGrid.repositionNow = true;
 		// Seat 0 is the touch seat; after a load it gets input back without waiting for PlayCard.
-		if (playerNo == 0)
+		if (playerNo == Constants.USER_PLAYER_NO)
 		{
 			setDragNdropEnable(true);
 			hideUnPlayableCards ();
@@ -153,7 +153,7 @@ public class Player : MonoBehaviour
 		if (isCPU)
 		{
 			// A suit of -1 means no card is on the table yet, so this seat leads.
-			if (trickManager.currentTrick.suit == -1)
+			if (trickManager.currentTrick.suit == Constants.SUIT.NONE)
 			{//CPU have to open the round
 				if (trickManager.currentTrick.trickNo == 0)
 				{//first game
@@ -172,8 +172,8 @@ public class Player : MonoBehaviour
 							// unseen. If that card ranks above the queen, every lower spade is
 							// already out, so the code leads the card at that index if this hand
 							// holds it. The loop stops at the first unseen card either way.
-							int startIndex = queen_of_spade.suit * 13;
-							int endIndex = startIndex + 13;
+							int startIndex = queen_of_spade.suit * Constants.TOTAL_CARDS_IN_A_SUIT;
+							int endIndex = startIndex + Constants.TOTAL_CARDS_IN_A_SUIT;
 							for (int i=startIndex; i<endIndex; i++)
 							{
 								if (trumpCardsRecordKeeper[i] == false)
@@ -203,9 +203,8 @@ public class Player : MonoBehaviour
 				{
 					if (trickManager.currentTrick.trickNo == 0)
 					{//If in the first round player have suit card, 
-						// In trick 0 the lead is suit 0, so this plays the highest card of that
-						// suit.
-						cardToPlay = getBiggestCardOfSuit(0, cards);
+						// In trick 0 the lead is a club, so this plays the highest club.
+						cardToPlay = getBiggestCardOfSuit(Constants.SUIT.CLUB, cards);
 					}
 					else
 					{
@@ -325,7 +324,7 @@ public class Player : MonoBehaviour
 				// Spades are counted as 13 so they are never chosen here as a singleton or short
 				// suit; array index equals suit number.
 				int[] suitCount = {getCountOfTheCards(Constants.SUIT.CLUB, cards), getCountOfTheCards(Constants.SUIT.DIAMOND, cards), 
-					13, getCountOfTheCards(Constants.SUIT.HEART, cards)};
+					Constants.TOTAL_CARDS_IN_A_SUIT, getCountOfTheCards(Constants.SUIT.HEART, cards)};
 				for (int i=0; i<suitCount.Length; i++)
 				{
 					if (suitCount[i] == 1 && listOfPassingCards.Count < 3)
@@ -417,7 +416,7 @@ public class Player : MonoBehaviour
 		pointsGainedSoFarInWholeGame += pointsGainedSoFarInCurrentGame;
 		pointsGainedSoFarInCurrentGame = 0;
 		trickManager.pointsLabels [playerNo].text = "0";
-		if (playerNo == 0)
+		if (playerNo == Constants.USER_PLAYER_NO)
 			cardsGrid.cellWidth = Constants.MINIMUM_CARD_GRID_CELL_WIDTH;
 		isTouchEnabled = false;
 		lastSelectedCard = null;
@@ -496,7 +495,7 @@ public class Player : MonoBehaviour
 	
 	Card[] getBiggestCardOfAllSuits(List<Transform> cards)
 	{
-		Card[] bigCards = new Card[4];
+		Card[] bigCards = new Card[Constants.TOTAL_SUITS];
 		foreach(Transform card in cards)
 		{
 			Card c = card.GetComponent<Card>();
@@ -608,8 +607,8 @@ public class Player : MonoBehaviour
 	/// </summary>
 	bool isTrumpCardForSmaller(Card card)
 	{
-		int start = card.suit * 13;
-		int end = start + 13;
+		int start = card.suit * Constants.TOTAL_CARDS_IN_A_SUIT;
+		int end = start + Constants.TOTAL_CARDS_IN_A_SUIT;
 		for (int i=start; i<end; i++)
 		{
 			if (trumpCardsRecordKeeper[i] == false && card.cardNoInDeck < i)
@@ -623,8 +622,8 @@ public class Player : MonoBehaviour
 	/// </summary>
 	bool isTrumpCardForGreater(Card card)
 	{
-		int start = card.suit * 13;
-		int end = start + 13;
+		int start = card.suit * Constants.TOTAL_CARDS_IN_A_SUIT;
+		int end = start + Constants.TOTAL_CARDS_IN_A_SUIT;
 		for (int i=start; i<end; i++)
 		{
 			if (trumpCardsRecordKeeper[i] == false && card.cardNoInDeck > i)
@@ -643,8 +642,8 @@ public class Player : MonoBehaviour
 		if (c1.cardNoInDeck == c2.cardNoInDeck)
 			return 0;//equal
 		
-		int start = c1.suit * 13;
-		int end = start + 13;
+		int start = c1.suit * Constants.TOTAL_CARDS_IN_A_SUIT;
+		int end = start + Constants.TOTAL_CARDS_IN_A_SUIT;
 		int totalCards = 0;
 		int cardsRemaningInSuit = 0;
 		for (int i=c1.cardNoInDeck-1; i>=start; i--)
@@ -659,8 +658,8 @@ public class Player : MonoBehaviour
 		}
 		float card1Ratio = ((float) cardsRemaningInSuit)/ ((float) totalCards);
 		
-		start = c2.suit * 13;
-		end = start + 13;
+		start = c2.suit * Constants.TOTAL_CARDS_IN_A_SUIT;
+		end = start + Constants.TOTAL_CARDS_IN_A_SUIT;
 		totalCards = 0;
 		cardsRemaningInSuit = 0;
 		for (int i=c2.cardNoInDeck-1; i>=start; i--)
@@ -687,8 +686,8 @@ public class Player : MonoBehaviour
 		if (c1.cardNoInDeck == c2.cardNoInDeck)
 			return 0;//equal
 		
-		int start = c1.suit * 13;
-		int end = start + 13;
+		int start = c1.suit * Constants.TOTAL_CARDS_IN_A_SUIT;
+		int end = start + Constants.TOTAL_CARDS_IN_A_SUIT;
 		int totalCards = 0;
 		int cardsRemaningInSuit = 0;
 		for (int i=c1.cardNoInDeck-1; i>=start; i--)
@@ -708,8 +707,8 @@ public class Player : MonoBehaviour
 		}
 		float card1Ratio = ((float) cardsRemaningInSuit)/ ((float) totalCards);
 		
-		start = c2.suit * 13;
-		end = start + 13;
+		start = c2.suit * Constants.TOTAL_CARDS_IN_A_SUIT;
+		end = start + Constants.TOTAL_CARDS_IN_A_SUIT;
 		totalCards = 0;
 		cardsRemaningInSuit = 0;
 		for (int i=c2.cardNoInDeck-1; i>=start; i--)
@@ -788,7 +787,7 @@ public class Player : MonoBehaviour
 			break;
 		case Constants.PASS_CARDS.RIGHT:
 			++result;
-			result %= 4;
+			result %= Constants.TOTAL_PLAYERS;
 			break;
 		case Constants.PASS_CARDS.ACROSS:
 			result = (result < 2) ? result + 2 : result % 2;
@@ -802,7 +801,7 @@ public class Player : MonoBehaviour
 	void hideUnPlayableCards(){
 		Trick trick = trickManager.currentTrick;
 		List<Transform> cards = cardsGrid.GetChildList ();
-		if (trick.suit == -1)
+		if (trick.suit == Constants.SUIT.NONE)
 		{
 			if (trick.trickNo == 0)
 			{
@@ -953,21 +952,21 @@ public class Player : MonoBehaviour
 						sp.onFinished = null;
 						foreach (Card card in listOfPassingCards)
 							slideCardUI(card, true);
-						Invoke("InvokeAfterFinishedPassingCards", 1.5f);
+						Invoke("InvokeAfterFinishedPassingCards", Constants.TIME_TO_START_GAME_AFTER_PASSING_CARDS);
 					};
 				}
 				else
 				{
 					foreach (Card card in listOfPassingCards)
 						slideCardUI(card, true);
-					Invoke("InvokeAfterFinishedPassingCards", 1.5f);
+					Invoke("InvokeAfterFinishedPassingCards", Constants.TIME_TO_START_GAME_AFTER_PASSING_CARDS);
 				}
 
 			};
 			foreach (Player player in trickManager.players)
 			{
 				int toPlayerNo = player.getPlayerNoToPassCards();
-				if(toPlayerNo == 0)
+				if(toPlayerNo == Constants.USER_PLAYER_NO)
 				{
 					listOfPassingCards = player.listOfPassingCards;
 				}
@@ -1099,19 +1098,19 @@ public class Player : MonoBehaviour
 			pos.x -= vaue;
 			break;
 		}
-		card.AnimateCard (pos, 0.3f, false);
+		card.AnimateCard (pos, Constants.TIME_TO_ANIMATE_SELECTED_CARD, false);
 		SoundController.SharedController ().PlayFX (SoundController.SharedController ().CardPickSound);
 	}
 	
 	public void MoveCardToTrickAreaUI(Card card)
 	{
-		if (playerNo == 0)
+		if (playerNo == Constants.USER_PLAYER_NO)
 		{
 			// The fewer cards remain, the wider the spacing gets. Example: with 10 cards still in
 			// the grid before removal, 8 is added; the result is clamped between the default width
-			// and 150.
+			// and the card's width.
 			cardsGrid.cellWidth += 13 - cardsGrid.GetChildList().Count + 5;
-			cardsGrid.cellWidth = Mathf.Clamp(cardsGrid.cellWidth, Constants.MINIMUM_CARD_GRID_CELL_WIDTH, 150);
+			cardsGrid.cellWidth = Mathf.Clamp(cardsGrid.cellWidth, Constants.MINIMUM_CARD_GRID_CELL_WIDTH, Constants.CARD_SIZE_WIDTH);
 		}
 		cardsGrid.RemoveChild(card.transform);
 		// The grid's spring would fight the tween, so it is removed before the card leaves the
@@ -1119,7 +1118,7 @@ public class Player : MonoBehaviour
 		Destroy(card.GetComponent<SpringPosition>());
 		card.transform.parent = trickManager.root.transform;
 		card.setCardSize (true);
-		card.AnimateCard (Constants.trickAreaPositions [playerNo], 0.85f, true);
+		card.AnimateCard (Constants.trickAreaPositions [playerNo], Constants.TIME_TO_MOVE_CARD_TO_TRICK_AREA, true);
 		SoundController.SharedController ().PlayFX (SoundController.SharedController ().CardPlaySound);
 	}
 	
@@ -1129,11 +1128,11 @@ public class Player : MonoBehaviour
 		Destroy(card.GetComponent<SpringPosition>());
 		card.transform.parent = trickManager.root.transform;
        
-		TweenPosition tw =  TweenPosition.Begin(card.gameObject, 1f, Constants.cardGridPositions[toPlayerNo]);
+		TweenPosition tw =  TweenPosition.Begin(card.gameObject, Constants.TIME_TO_MOVE_CARD_TO_USER_AREA, Constants.cardGridPositions[toPlayerNo]);
 		tw.method = UITweener.Method.EaseInOut; 
 		// The face is flipped only when seat 0 sends or receives the card. At 90 degrees it is
 		// edge-on, so the face can be swapped out of sight before rotating back.
-		if (playerNo == 0 || toPlayerNo == 0)
+		if (playerNo == Constants.USER_PLAYER_NO || toPlayerNo == Constants.USER_PLAYER_NO)
 		{
             TweenRotation twr = TweenRotation.Begin(card.gameObject, 0.4f, Quaternion.Euler(new Vector3(0, 90, 0)));
             EventDelegate ed = EventDelegate.Set(twr.onFinished, () =>

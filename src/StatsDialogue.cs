@@ -38,7 +38,7 @@ public class StatsDialogue : MonoBehaviour
 
 		if(streakType == 0)//is win streak going
 		{
-			if(winningPlayer.playerNo == 0)
+			if(winningPlayer.playerNo == Constants.USER_PLAYER_NO)
 			{
 				winGames++;
 				PlayerPrefs.SetInt(PREFS_WIN_GAMES, winGames);
@@ -69,7 +69,7 @@ public class StatsDialogue : MonoBehaviour
 				}
 			}
 		}
-		else if(winningPlayer.playerNo == 0)
+		else if(winningPlayer.playerNo == Constants.USER_PLAYER_NO)
 		{
 			winGames++;
 			PlayerPrefs.SetInt(PREFS_WIN_GAMES, winGames);

@@ -18,9 +18,9 @@ public class Trick
 	
 	public Trick()
 	{
-		cards = new Card[4];
+		cards = new Card[Constants.TOTAL_PLAYERS];
 		pointsGainedSoFar = currentCards = trickNo =0;
-		suit = -1;
+		suit = Constants.SUIT.NONE;
 		trickWinner = null;
 		
 		trickManager = TrickManager.SharedInstance();
@@ -28,19 +28,19 @@ public class Trick
 	
 	public void AddCard(Card card)
 	{
-		// Suit 3 and card 36 trigger the manager's broken flags. Each flag is set only the first
-		// time.
-		if(!trickManager.isHeartBroken && card.suit == 3)
+		// A heart and the queen of spades trigger the manager's broken flags. Each flag is set
+		// only the first time.
+		if(!trickManager.isHeartBroken && card.suit == Constants.SUIT.HEART)
 		{
 			trickManager.breakTheHeart();
 		}
-		if(!trickManager.isQueenOfSpadeBroken && card.isEqual(36))
+		if(!trickManager.isQueenOfSpadeBroken && card.isEqual(Constants.QUEEN_OF_SPADE))
 		{
 			trickManager.breakTheQueenOfSpade();
 		}
 		
 		
-		if(suit == -1)
+		if(suit == Constants.SUIT.NONE)
 		{
 			suit = card.suit;
 			trickWinner = card;
@@ -65,7 +65,7 @@ public class Trick
 		currentCards = pointsGainedSoFar = 0;
 		trickWinner = null;
 		
-		suit = -1;
+		suit = Constants.SUIT.NONE;
 		trickNo ++;
 	}
 	public void resetValues()

@@ -40,21 +40,21 @@ public class TrickManager : MonoBehaviour {
 
 		
 		currentTrick = new Trick ();
-		Constants.cardGridPositions [0] = positionOfPlayerCards.localPosition;
+		Constants.cardGridPositions [Constants.USER_PLAYER_NO] = positionOfPlayerCards.localPosition;
 
 		
 		// Shuffle six avatar names and use the first four, so no two players share an avatar.
 		string[] avatarsArray = new string[6]{"1","2","3","4","5","6"};
 		avatarsArray = ShuffleArray (avatarsArray);
 
-		players = new Player[4];
-		for(int playerIterator = 0; playerIterator< 4; playerIterator++)
+		players = new Player[Constants.TOTAL_PLAYERS];
+		for(int playerIterator = 0; playerIterator< Constants.TOTAL_PLAYERS; playerIterator++)
 		{
 			Player p = Constants.instantiate(Player_Prefab,Constants.cardGridPositions[playerIterator],root).GetComponent<Player>();
 
 			// Only the first player is controlled by the user, the other 3 are AIs..
 			bool isCPU = true;
-			if(playerIterator==0)
+			if(playerIterator==Constants.USER_PLAYER_NO)
 			{
 				isCPU=false;
 			}
@@ -66,15 +66,15 @@ public class TrickManager : MonoBehaviour {
 				avatars[playerIterator].spriteName = avatarsArray[playerIterator];
 		}
 		
-		rawCardNos = new int[52];
+		rawCardNos = new int[Constants.TOTAL_CARDS];
 
-		for (int cardNoIterator = 0; cardNoIterator < 52; cardNoIterator++) {
+		for (int cardNoIterator = 0; cardNoIterator < Constants.TOTAL_CARDS; cardNoIterator++) {
 			rawCardNos[cardNoIterator] = cardNoIterator;
 		}
 
 		// Start adds one before the first deal, so the first round uses pass value 0; it then
 		// cycles 0..3.
-		passCards = -1;
+		passCards = Constants.PASS_CARDS.NONE;
 
 
 
@@ -91,7 +91,7 @@ public class TrickManager : MonoBehaviour {
 		// No saved game, so start a new round; otherwise resume from the save.
 		if (tmd == null) {			
 			passCards ++;
-			passCards %= 4;
+			passCards %= Constants.TOTAL_PASSING_OF_CARDS;
 
 			shuffleNdealCards ();	
 		}
@@ -111,12 +111,12 @@ public class TrickManager : MonoBehaviour {
 
 	void Update()
 	{
-		if(players[0]!=null)
+		if(players[Constants.USER_PLAYER_NO]!=null)
 		{
 			// Reapply player 0's grid position every frame so the hand follows
 			// positionOfPlayerCards when it moves.
-			Constants.cardGridPositions [0] = positionOfPlayerCards.localPosition;
-			players[0].transform.localPosition = positionOfPlayerCards.localPosition;
+			Constants.cardGridPositions [Constants.USER_PLAYER_NO] = positionOfPlayerCards.localPosition;
+			players[Constants.USER_PLAYER_NO].transform.localPosition = positionOfPlayerCards.localPosition;
 		}
 	}
 
@@ -136,9 +136,9 @@ public class TrickManager : MonoBehaviour {
 		currentTrick.AddCard (card);
 
 		// Under four cards, play moves to the next seat, wrapping from 3 to 0.
-		if(currentTrick.currentCards<4){
+		if(currentTrick.currentCards<Constants.TOTAL_PLAYERS){
 			currentTurn++;
-			currentTurn%=4;
+			currentTurn%=Constants.TOTAL_PLAYERS;
 			players[currentTurn].PlayCard();
 		}
 		
@@ -232,7 +232,7 @@ public class TrickManager : MonoBehaviour {
 				
 				// Fireworks only when the human player wins: nine bursts, the first at 0.5s, then
 				// every 0.3 to 1 seconds.
-				if(player.playerNo ==0){
+				if(player.playerNo ==Constants.USER_PLAYER_NO){
 					float invokeTime = 0.5f;
 					for(int i =1; i<10;i++)
 					{
@@ -251,7 +251,7 @@ public class TrickManager : MonoBehaviour {
 		
 		if(!isGameEnded){
 			passCards ++;
-			passCards %= 4;
+			passCards %= Constants.TOTAL_PASSING_OF_CARDS;
 			shuffleNdealCards ();	
 		}
 	}
@@ -269,7 +269,7 @@ public class TrickManager : MonoBehaviour {
 	public void DoNextTurn(){
 	
 		// Thirteen tricks use up all 52 cards, so the round ends.
-		if(currentTrick.trickNo >= 13){
+		if(currentTrick.trickNo >= Constants.TOTAL_TRICKS){
 			OnGameComplete();
 		}
 		
@@ -330,9 +330,9 @@ public class TrickManager : MonoBehaviour {
 	{
 		rawCardNos = ShuffleArray (rawCardNos);
 		
-		int distributedCardsLength = 13;
+		int distributedCardsLength = Constants.TOTAL_CARDS_IN_A_SUIT;
 
-		for (int playerIterator = 0; playerIterator < 4; playerIterator++) {
+		for (int playerIterator = 0; playerIterator < Constants.TOTAL_PLAYERS; playerIterator++) {
 			// Sort each 13-card block so each hand arrives in ascending card order.
 			Array.Sort(rawCardNos,distributedCardsLength * playerIterator, distributedCardsLength);
 		}
@@ -342,7 +342,7 @@ public class TrickManager : MonoBehaviour {
 
 		// Deals one card every 0.05s after a 0.5s delay; InvokeDealCards cancels itself after 52
 		// cards.
-		InvokeRepeating("InvokeDealCards",0.5f,0.05f);
+		InvokeRepeating("InvokeDealCards",Constants.TIME_Delay_TO_DEAL_CARDS,Constants.TIME_TO_DEAL_CARDS);
 
 		SoundController.SharedController ().PlayFX (SoundController.SharedController ().DealingCardsSound);
 	}
@@ -427,9 +427,9 @@ public class TrickManager : MonoBehaviour {
 
 		// Stays -1 if no grid starts with card 0; only the first card of each grid is checked.
 		currentTurn = -1;
-		for (int playerIterator = 0; playerIterator < 4; playerIterator++) {
+		for (int playerIterator = 0; playerIterator < Constants.TOTAL_PLAYERS; playerIterator++) {
 			Card firstCard = players[playerIterator].cardsGrid.GetChild(0).GetComponent<Card>();
-			if(firstCard.isEqual(0)){
+			if(firstCard.isEqual(Constants.TWO_OF_CLUB)){
 				currentTurn = firstCard.playerNo;
 				break;
 			}
@@ -466,7 +466,7 @@ public class TrickManager : MonoBehaviour {
 		// Must run before the points are copied, or the scoreboard would show the unadjusted
 		// round.
 		CheckForShotTheMoon ();
-		int [] pointsGained = new int[4];
+		int [] pointsGained = new int[Constants.TOTAL_PLAYERS];
 		for(int playerIterator = 0; playerIterator<pointsGained.Length;playerIterator++){
 			pointsGained[playerIterator] = players[playerIterator].pointsGainedSoFarInCurrentGame;
 		}
@@ -501,12 +501,12 @@ public class TrickManager : MonoBehaviour {
 	//-----------------------------------------------------------
 	void InvokeDealCards()
 	{
-		if(currentDealtCardIterator>=52)
+		if(currentDealtCardIterator>=Constants.TOTAL_CARDS)
 		{
 			CancelInvoke("InvokeDealCards");
 
 			// Pass value 3 skips passing and starts play directly, two seconds later.
-			if(passCards==3){
+			if(passCards==Constants.PASS_CARDS.NO_EXCHANGE){
 				OnGameStart();
 				Invoke("DoNextTurn",2f);
 			}
@@ -521,12 +521,12 @@ public class TrickManager : MonoBehaviour {
 				return;
 		}
 		
-		int distributedCardsLength = 13;
+		int distributedCardsLength = Constants.TOTAL_CARDS_IN_A_SUIT;
 
-		int playerIndex = currentDealtCardIterator % 4;
+		int playerIndex = currentDealtCardIterator % Constants.TOTAL_PLAYERS;
 		// Cards go round-robin, but each player takes a consecutive block of 13 from rawCardNos;
 		// e.g. the 6th card dealt (iterator 5) goes to player 1 from index 13 + 5/4 = 14.
-		int cardIndex = playerIndex * distributedCardsLength + currentDealtCardIterator / 4;
+		int cardIndex = playerIndex * distributedCardsLength + currentDealtCardIterator / Constants.TOTAL_PLAYERS;
 		
 		
 
