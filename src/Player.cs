@@ -656,7 +656,7 @@ public class Player : MonoBehaviour
 				++cardsRemaningInSuit;
 			}
 		}
-		float card1Ratio = ((float) cardsRemaningInSuit)/ ((float) totalCards);
+		float card1Ratio = (float) cardsRemaningInSuit / totalCards;
 		
 		start = c2.suit * Constants.TOTAL_CARDS_IN_A_SUIT;
 		end = start + Constants.TOTAL_CARDS_IN_A_SUIT;
@@ -672,7 +672,7 @@ public class Player : MonoBehaviour
 				++cardsRemaningInSuit;
 			}
 		}
-		float card2Ratio = ((float) cardsRemaningInSuit)/ ((float) totalCards);
+		float card2Ratio = (float) cardsRemaningInSuit / totalCards;
 		
 		return (card1Ratio > card2Ratio) ? -1 : 1;
 	}
@@ -705,7 +705,7 @@ public class Player : MonoBehaviour
 				++totalCards;
 			}
 		}
-		float card1Ratio = ((float) cardsRemaningInSuit)/ ((float) totalCards);
+		float card1Ratio = (float) cardsRemaningInSuit / totalCards;
 		
 		start = c2.suit * Constants.TOTAL_CARDS_IN_A_SUIT;
 		end = start + Constants.TOTAL_CARDS_IN_A_SUIT;
@@ -726,7 +726,7 @@ public class Player : MonoBehaviour
 				++totalCards;
 			}
 		}
-		float card2Ratio = ((float) cardsRemaningInSuit)/ ((float) totalCards);
+		float card2Ratio = (float) cardsRemaningInSuit / totalCards;
 		if (card1Ratio == card2Ratio)
 		{
 			return (getCountOfTheCards(c1.suit, cardTransforms) > getCountOfTheCards(c2.suit, cardTransforms)) ? 1 : -1;

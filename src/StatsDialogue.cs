@@ -133,7 +133,7 @@ public class StatsDialogue : MonoBehaviour
 		{
 			// For example, 3 wins out of 8 games shows "37.50%". A total of zero is guarded so it
 			// shows 0.
-			percentage = (((float)winGames)/((float)totalGames))*100;
+			percentage = ((float)winGames/totalGames)*100;
 		}
 		
 		totalGamesLabel.text = string.Empty+totalGames;

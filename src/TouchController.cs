@@ -25,52 +25,48 @@ public class TouchController : MonoBehaviour
 		if(!isTouchEnabled) return;
 		if(Application.platform == RuntimePlatform.Android || Application.platform == RuntimePlatform.IPhonePlayer)
 		{
+			if(Input.touchCount >= 1)
 			{
-				int i=0;
-				if(Input.touchCount >= 1)
+				Touch t = Input.GetTouch(0);
+				Vector3 pos = t.position;
+				pos.z = 0;
+				
+				switch(t.phase)
 				{
-					Touch t = Input.GetTouch(i);
-					Vector3 pos = Input.GetTouch(i).position;
-					pos.z = 0;
-					
-					switch(t.phase)
-					{
-					case TouchPhase.Began:
-						if(TouchBegan != null)
-							TouchBegan(pos);
-						break;
-					case TouchPhase.Moved:
-						if(TouchMoved != null)
-							TouchMoved(pos);
-						break;
-					case TouchPhase.Ended:
-						if(TouchEnded != null)
-							TouchEnded(pos);
-						break;
-					}
+				case TouchPhase.Began:
+					if(TouchBegan != null)
+						TouchBegan(pos);
+					break;
+				case TouchPhase.Moved:
+					if(TouchMoved != null)
+						TouchMoved(pos);
+					break;
+				case TouchPhase.Ended:
+					if(TouchEnded != null)
+						TouchEnded(pos);
+					break;
 				}
-				i = 1;
-				if(Input.touchCount >= 2)
+			}
+			if(Input.touchCount >= 2)
+			{
+				Touch t = Input.GetTouch(1);
+				Vector3 pos = t.position;
+				pos.z = 0;
+				
+				switch(t.phase)
 				{
-					Touch t = Input.GetTouch(i);
-					Vector3 pos = t.position;
-					pos.z = 0;
-					
-					switch(t.phase)
-					{
-					case TouchPhase.Began:
-						if(MultiTouchBegan != null)
-							MultiTouchBegan(pos);
-						break;
-					case TouchPhase.Moved:
-						if(MultiTouchMoved != null)
-							MultiTouchMoved(pos);
-						break;
-					case TouchPhase.Ended:
-						if(MultiTouchEnded != null)
-							MultiTouchEnded(pos);
-						break;
-					}
+				case TouchPhase.Began:
+					if(MultiTouchBegan != null)
+						MultiTouchBegan(pos);
+					break;
+				case TouchPhase.Moved:
+					if(MultiTouchMoved != null)
+						MultiTouchMoved(pos);
+					break;
+				case TouchPhase.Ended:
+					if(MultiTouchEnded != null)
+						MultiTouchEnded(pos);
+					break;
 				}
 			}
 		}
