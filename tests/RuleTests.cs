@@ -7,7 +7,7 @@ using GoogleMobileAds.Api;
 using UnityEngine;
 using Xunit;
 
-/// <summary>The rules, branches and error paths the jobs rest on, with related cases grouped.</summary>
+/// <summary>The rules, branches and error paths the features rest on, with related cases grouped.</summary>
 public class RuleTests : GameTest
 {
 	[Fact]

@@ -4,8 +4,8 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>One test a job of ../shared/JOBS.md, through the game as the host example builds and drives it.</summary>
-public class JobTests : GameTest
+/// <summary>One test a feature of the game, through the game as the host example builds and drives it.</summary>
+public class FeatureTests : GameTest
 {
 	[Fact]
 	public void SplashLoadsTheGameSceneAfterOneSecond()
@@ -137,7 +137,7 @@ public class JobTests : GameTest
 		}
 	}
 
-	/// <summary>Jobs 8, 9, 10 and 13: passing, tricks, rounds, the game's end and its result dialog.</summary>
+	/// <summary>Passing, tricks, rounds, the game's end and its result dialog.</summary>
 	[Fact]
 	public void WholeGamePlaysToAWinner()
 	{
